@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Log2.Common;
 
@@ -24,8 +25,7 @@ namespace ImageProcessing_CL
             }
             set
             {
-                // The "/src=" prefix is removed case-sensitively, while Parser matches it
-                // case-insensitively. So "/SRC=x" keeps its prefix here.
+                // Parser has lower-cased the "/src=" prefix, so it is removed in any case.
                 string filePath = value.Replace("/src=", string.Empty).Replace("[\"]", string.Empty).Replace("\"", string.Empty);
                 // A value with no drive colon and no slash counts as a bare name. It is resolved
                 // against the current directory and always given a ".PDF" extension, so "scan"
@@ -213,7 +213,8 @@ namespace ImageProcessing_CL
         private bool _skipLockedFile = true;
 
         /// <summary>
-        /// The prefix match is case-sensitive, and only plain double quotes are removed.
+        /// The prefix match is case-sensitive, so it relies on Parser lower-casing the switch; only
+        /// plain double quotes are removed.
         /// </summary>
         private string GetParameterValue(string str, string parameter, bool valueToUpper)
         {
@@ -301,7 +302,8 @@ namespace ImageProcessing_CL
             {
                 for (int i = 0; i < parameters.Length; i++)
                 {
-                    string parameter = parameters[i];
+                    // The switch itself is lower-cased, so that every setter strips it in any case.
+                    string parameter = Regex.Replace(parameters[i], "^/[^=]+=", m => m.Value.ToLower());
                     // Matching uses Contains, not StartsWith. A value containing another switch's
                     // text, for example a path with "/dst=", is taken by the first branch that
                     // matches. The order of branches therefore matters.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using ImageProcessing;
 using ImageProcessing_CL.Properties;
 using System.Text.RegularExpressions;
 

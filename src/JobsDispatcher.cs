@@ -214,7 +214,7 @@ namespace ImageProcessing_CL
                                 else
                                 {
                                     ext = Path.GetExtension(line);
-                                    AddJobs(ref addJobs, ext, destinationFilePath, line, processSubfolders, line,
+                                    AddJobs(ref addJobs, ext, destinationFilePath, destinationFilePath, processSubfolders, line,
                                 delInFile, errorFolder, maxAttempts, waitingTime, profile, skipLockedFile);
                                 }
                             }
@@ -363,7 +363,7 @@ namespace ImageProcessing_CL
                     {
                         if (processSubfolders)
                         {
-                            dstFolder = Path.GetDirectoryName(file.Replace(inFolder, dstFolder));
+                            dstFolder = Path.GetDirectoryName(file.Replace(isWildcard ? Path.GetDirectoryName(inFolder) : inFolder, dstFolder));
                         }
                     }
                     if (!File.Exists(Path.Combine(Path.GetDirectoryName(file), Path.GetFileName(file) + ".lock")))

@@ -224,9 +224,9 @@ namespace ImageProcessing_CL
 		{
 			try
 			{
-				// CodeBase is a file URI, so LicMan.exe is looked up beside the executing
-				// assembly; any start failure is ignored.
-				Process.Start(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase), "LicMan.exe"));
+				// LicMan.exe is looked up beside the executing assembly's file; any start failure
+				// is ignored.
+				Process.Start(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "LicMan.exe"));
 			}
 			catch { }
 		}

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Threading;
 using ImageProcessingLibrary;
 using System.IO;
+using System.Linq;
 
 namespace ImageProcessing_CL
 {
@@ -68,7 +69,7 @@ namespace ImageProcessing_CL
 
             if (arguments.Length > 1)
             {
-                foreach (var item in arguments)
+                foreach (var item in arguments.Skip(1)) // element 0 is the program itself
                 {
                     if (item.ToLower().Contains("/help") || item.Contains("/?") || !CheckParameters(item))
                     {
