@@ -50,36 +50,26 @@ namespace ImageProcessing_CL.Tests
         public void SettingsStoredAtCloseAreReadBackByTheWindowAndTheCommandLine()
         {
             string errors = At("errors");
-            string profilesFolder = null;
             using (var form = new MainForm(0))
             {
                 form.Show();
-                var batchControl = Find<IPBatchControl>(form, "ipBatchControl1");
-                profilesFolder = batchControl.ProfilesFolder;
-                batchControl.CurrentProfile = "tests-w1";
+                Find<IPBatchControl>(form, "ipBatchControl1").CurrentProfile = "tests-w1";
                 Find<ComboBox>(form, "cmbLanguage").SelectedIndex = 2;
                 Find<TextBox>(form, "txtErrorsFolder").Text = errors;
                 form.Location = new Point(40, 60);
                 form.Close();
             }
-            try
+            var helper = new IPHelper(new string[0]);
+            Assert.AreEqual("tests-w1", helper.Profile);
+            Assert.AreEqual("2", helper.UserInterfaceLanguage);
+            Assert.AreEqual(errors, helper.ErrorsFolder);
+            using (var form = new MainForm(0))
             {
-                var helper = new IPHelper(new string[0]);
-                Assert.AreEqual("tests-w1", helper.Profile);
-                Assert.AreEqual("2", helper.UserInterfaceLanguage);
-                Assert.AreEqual(errors, helper.ErrorsFolder);
-                using (var form = new MainForm(0))
-                {
-                    form.Show();
-                    Assert.AreEqual("tests-w1", Find<IPBatchControl>(form, "ipBatchControl1").CurrentProfile);
-                    Assert.AreEqual(2, Find<ComboBox>(form, "cmbLanguage").SelectedIndex);
-                    Assert.AreEqual(new Point(40, 60), form.Location);
-                    form.Close();
-                }
-            }
-            finally
-            {
-                File.Delete(Path.Combine(profilesFolder, "tests-w1.ipx"));
+                form.Show();
+                Assert.AreEqual("tests-w1", Find<IPBatchControl>(form, "ipBatchControl1").CurrentProfile);
+                Assert.AreEqual(2, Find<ComboBox>(form, "cmbLanguage").SelectedIndex);
+                Assert.AreEqual(new Point(40, 60), form.Location);
+                form.Close();
             }
         }
 
