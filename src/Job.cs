@@ -269,9 +269,9 @@ namespace ImageProcessing_CL
             string inFile = Path.Combine(dirPath, guid + Path.GetExtension(FilePath));
 
             string targetFileName = string.IsNullOrWhiteSpace(NewFileName) ? CurrentFileName : NewFileName;
-            // The target name is expanded again on every call. A {time} in the name can change
-            // between the processing step and the copy step.
-            targetFileName = GetPathWithoutVariables(targetFileName);
+            // The target name is kept in its expanded form, as OutputFolder is, so a retry of the
+            // copy step finds the output under the name the processing step gave it.
+            NewFileName = targetFileName = GetPathWithoutVariables(targetFileName);
 
             string outFile = Path.Combine(dirPath, targetFileName);
 
@@ -315,6 +315,7 @@ namespace ImageProcessing_CL
                                 {//path to file
                                     isMoverwrite = true;
                                     ClearFolder(dstFile);
+                                    Directory.Delete(dstFile);
                                 }
                                 File.Copy(FilePath, dstFile, true);
                                 // The read-only attribute must be cleared before File.Delete will
@@ -728,7 +729,7 @@ namespace ImageProcessing_CL
             {
                 try
                 {
-                    di.Delete(true);
+                    subDirectory.Delete(true);
                 }
                 catch
                 {

@@ -206,7 +206,7 @@ namespace ImageProcessing_CL
                                 {
                                     var array = line.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                                     inputPath = array[0].Trim();
-                                    outputFolder = array[1].Trim();
+                                    outputFolder = array.Length > 1 ? array[1].Trim() : destinationFilePath;
                                     ext = Path.GetExtension(inputPath);
                                     AddJobs(ref addJobs, ext, outputFolder, outputFolder, processSubfolders, inputPath,
                                 delInFile, errorFolder, maxAttempts, waitingTime, profile, skipLockedFile);
@@ -348,7 +348,9 @@ namespace ImageProcessing_CL
             }
             catch
             {
-                //Do nothing
+                AddRecordToLog(1, "ERROR", "", Path.Combine(isWildcard ? Path.GetDirectoryName(inFolder) : inFolder, filter), profile,
+                    Properties.Resources.FolderNotExist, "", "");
+                ExitStatusCode = -1;
             }
             if (files != null)
             {

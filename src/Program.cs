@@ -85,6 +85,7 @@ namespace ImageProcessing_CL
                         catch (TimeoutException)
                         {
                             MessageBox.Show(Properties.Resources.mesProcessIsRunning, Properties.Resources.AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            return;
                         }
                     }
                 }

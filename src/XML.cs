@@ -63,11 +63,14 @@ namespace ImageProcessing_CL
                 {
                     xmlDocument.Load(path);
                 }
-                catch
+                catch (Exception e)
                 {
+                    error = e.Message;
+                    ResultCode = enumResultCode.Error;
+                    return;
                 }
 
-                foreach (XmlElement xmlElement in xmlDocument.DocumentElement)
+                foreach (XmlElement xmlElement in xmlDocument.DocumentElement.SelectNodes("*"))
                 {
                     switch (xmlElement.Name.ToString())
                     {

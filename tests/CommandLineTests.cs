@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using NUnit.Framework;
 
 namespace ImageProcessing_CL.Tests
@@ -43,6 +44,8 @@ namespace ImageProcessing_CL.Tests
             Assert.IsTrue(File.Exists(At("out/a.pdf")));
             Assert.IsTrue(File.Exists(At("out/sub/b.tif")));
             Assert.IsFalse(File.Exists(At("out/notes.txt")));
+            Assert.AreEqual(-1, Run("/src=" + At("missing"), "/dst=" + At("out"), "/log=" + At("run.log")));
+            StringAssert.Contains("The folder doesn’t exist", File.ReadAllText(At("run.log")));
         }
 
         [Test]
@@ -77,6 +80,20 @@ namespace ImageProcessing_CL.Tests
             Put("in/sub/d.tif", Tiff);
             Assert.AreEqual(0, Run("/SRC=" + At("in"), "/DST=" + At("out"), "/CONFIG=upper", "/SUBFOLDERS=TRUE"));
             Assert.IsTrue(File.Exists(At("out/sub/d.tif")));
+        }
+
+        [Test]
+        public void RetriedDeliveryFindsTheOutputUnderItsExpandedName()
+        {
+            string blocker = Put("out", "a file where the output folder belongs");
+            var job = new Job(At("in"), false, Put("in/a.pdf"), At("out"), "{time}_{origname}.pdf", At("err"), 5, 10, "test", true, true);
+            job.ProcessOneStep();
+            Assert.AreEqual(Job.JobStatus.Processed, job.Status);
+            File.Delete(blocker);
+            Thread.Sleep(20);
+            job.ProcessOneStep();
+            Assert.AreEqual(Job.JobStatus.Finished, job.Status);
+            Assert.AreEqual(1, Directory.GetFiles(At("out"), "*_a.pdf").Length);
         }
 
         [Test]

@@ -47,6 +47,18 @@ namespace ImageProcessing_CL.Tests
         }
 
         [Test]
+        public void HelpFileWithACommentIsReadAndABrokenOneKeepsItsError()
+        {
+            var xml = new XML();
+            xml.ReadXml(Put("comment.xml", "<CLPARAMETERS><!-- switches --><PARAMETER ParameterEN=\"/src=\" DescriptionEN=\"Source\" /></CLPARAMETERS>"));
+            Assert.AreEqual("Source", xml.DictParameters["/src="]);
+            var broken = new XML();
+            broken.ReadXml(Put("broken.xml", "<CLPARAMETERS>"));
+            Assert.AreEqual(XML.enumResultCode.Error, broken.ResultCode);
+            Assert.IsNotEmpty(broken.error);
+        }
+
+        [Test]
         public void SettingsStoredAtCloseAreReadBackByTheWindowAndTheCommandLine()
         {
             string errors = At("errors");
@@ -116,6 +128,17 @@ namespace ImageProcessing_CL.Tests
         {
             using (new SingleGlobalInstance(0))
             {
+                // /help, as Program.Main takes it: the "running" warning, then nothing more.
+                using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(ProgramFolder, "ImageProcessing_CL.exe") + "\" /help") { UseShellExecute = false }))
+                {
+                    Process.Start("timeout", "20 xdotool search --sync --onlyvisible --name ^4IP$ key --window %1 Return").WaitForExit();
+                    bool exited = program.WaitForExit(5000);
+                    if (!exited)
+                    {
+                        program.Kill();
+                    }
+                    Assert.IsTrue(exited);
+                }
                 Assert.Throws<TimeoutException>(() => new SingleGlobalInstance(200));
             }
             new SingleGlobalInstance(0).Dispose();
