@@ -143,17 +143,16 @@ namespace ImageProcessing_CL
             }
             set
             {
-                string strLanguage = value;
                 // GetParameterValue upper-cases the value, so "en" and "EN" are treated the same.
                 // It does not strip "[\"]", unlike the other setters.
-                string Value = GetParameterValue(strLanguage, "lang", true);
-                if (!string.IsNullOrWhiteSpace(Value))
+                string language = GetParameterValue(value, "lang", true);
+                if (!string.IsNullOrWhiteSpace(language))
                 {
-                    if (Value == "EN" || Value == "1")
+                    if (language == "EN" || language == "1")
                     {
                         _UserInterfaceLanguage = "1";
                     }
-                    else if (Value == "DE" || Value == "2")
+                    else if (language == "DE" || language == "2")
                     {
                         _UserInterfaceLanguage = "2";
                     }
@@ -218,10 +217,9 @@ namespace ImageProcessing_CL
         /// </summary>
         private string GetParameterValue(string str, string parameter, bool valueToUpper)
         {
-            string tmp = str.Replace("/" + parameter + "=", string.Empty)
+            string value = str.Replace("/" + parameter + "=", string.Empty)
                 .Replace("\"", string.Empty);
-            str = valueToUpper ? tmp.ToUpper() : tmp;
-            return str;
+            return valueToUpper ? value.ToUpper() : value;
         }
 
         private void SetProcessSubfolders(string str)
@@ -231,7 +229,7 @@ namespace ImageProcessing_CL
                         .Replace("[\"]", string.Empty)
                         .Replace("[]", string.Empty)
                         .ToUpper();
-            ProcessSubfolders = (strProc.ToUpper() == "TRUE");
+            ProcessSubfolders = strProc == "TRUE";
         }
 
         internal static bool Overwrite { get; set; }
@@ -242,7 +240,6 @@ namespace ImageProcessing_CL
             Overwrite = str.Replace("/overwrite=", string.Empty)
                         .Replace("[\"]", string.Empty)
                         .Replace("[]", string.Empty)
-                        .ToUpper()
                         .ToUpper() == "TRUE";
         }
 
@@ -252,7 +249,7 @@ namespace ImageProcessing_CL
                         .Replace("[\"]", string.Empty)
                         .Replace("[]", string.Empty)
                         .ToUpper();
-            _deleteInFile = (strProc.ToUpper() == "TRUE");
+            _deleteInFile = strProc == "TRUE";
         }
 
         private void SetSkipLockedFile(string str)
@@ -260,7 +257,7 @@ namespace ImageProcessing_CL
             string strProc = GetParameterValue(str, "locked", true);
             // The value is already upper-cased, so ToLower is needed to compare with "wait". Any
             // value other than "wait" keeps skipping locked files.
-            _skipLockedFile = strProc.ToLower() == "wait" ? false : true;
+            _skipLockedFile = strProc.ToLower() != "wait";
         }
 
         internal static bool ShowDetails { get; set; }
@@ -279,8 +276,8 @@ namespace ImageProcessing_CL
             Overwrite = ProcessSubfolders = false;
             _deleteInFile = false;
             _skipLockedFile = true;
-            ShowDetails = RegistryHandler.GetValue("ShowDetails", "false").ToString().ToLower() == "true";
-            ShowSpaceUsage = RegistryHandler.GetValue("ShowSpaceUsage", "false").ToString().ToLower() == "true";
+            ShowDetails = RegistryHandler.GetValue("ShowDetails", "false").ToLower() == "true";
+            ShowSpaceUsage = RegistryHandler.GetValue("ShowSpaceUsage", "false").ToLower() == "true";
 
             // The culture is chosen only after parsing, so that "/lang=" can override the stored
             // language.

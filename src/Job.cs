@@ -69,7 +69,7 @@ namespace ImageProcessing_CL
         internal int CountAttempts { get; set; }
         internal int Counter { get; set; }
         internal bool Unlock { get; set; }
-        internal System.DateTime AllowedStartTime;
+        internal DateTime AllowedStartTime;
 
         internal string Error
         {
@@ -103,7 +103,7 @@ namespace ImageProcessing_CL
                 ErrorRecord rec = new ErrorRecord()
                 {
                     TypeMessage = typeMessage,
-                    DateTime = System.DateTime.Now.ToString(),
+                    DateTime = DateTime.Now.ToString(),
                     ErrorKeyword = errorKeyword,
                     ShortText = shortText,
                     InFilePath = inFile,
@@ -122,7 +122,7 @@ namespace ImageProcessing_CL
             ErrorRecord rec = new ErrorRecord()
             {
                 TypeMessage = typeMessage,
-                DateTime = System.DateTime.Now.ToString(),
+                DateTime = DateTime.Now.ToString(),
                 ErrorKeyword = errorKeyword,
                 ShortText = shortText,
                 InFilePath = inFile,
@@ -237,11 +237,11 @@ namespace ImageProcessing_CL
             string lowerPath = path.ToLower();
             if (lowerPath.Contains("{date}"))
             {
-                path = Regex.Replace(path, "{date}", (DateTime.Now).ToString("yyyy.MM.dd"), RegexOptions.IgnoreCase);
+                path = Regex.Replace(path, "{date}", DateTime.Now.ToString("yyyy.MM.dd"), RegexOptions.IgnoreCase);
             }
             if (lowerPath.Contains("{time}"))
             {
-                path = Regex.Replace(path, "{time}", (DateTime.Now).ToString("HH.mm.ss.fff"), RegexOptions.IgnoreCase);
+                path = Regex.Replace(path, "{time}", DateTime.Now.ToString("HH.mm.ss.fff"), RegexOptions.IgnoreCase);
             }
             if (lowerPath.Contains("{origname}"))
             {
@@ -710,7 +710,7 @@ namespace ImageProcessing_CL
 
         private static void ClearFolder(string path)
         {
-            System.IO.DirectoryInfo di = new DirectoryInfo(path);
+            DirectoryInfo di = new DirectoryInfo(path);
 
             // Attributes are reset first so read-only files can be deleted. Failures on single
             // files are ignored.
@@ -718,7 +718,7 @@ namespace ImageProcessing_CL
             {
                 try
                 {
-                    System.IO.File.SetAttributes(file.FullName, FileAttributes.Normal);
+                    File.SetAttributes(file.FullName, FileAttributes.Normal);
                     file.Delete();
                 }
                 catch

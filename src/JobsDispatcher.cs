@@ -158,7 +158,7 @@ namespace ImageProcessing_CL
             ProcessJobs();
         }
 
-        internal void CreateJobs(string sourceFilePath, string destinationFilePath, string profileName, bool subFolders,
+        internal void CreateJobs(string sourceFilePath, string destinationFilePath, string profile, bool processSubfolders,
             string errorFolder, bool delInFile, bool skipLockedFile)
         {
             var inputPath = sourceFilePath;
@@ -170,10 +170,8 @@ namespace ImageProcessing_CL
 
             var outputFolder = destinationFilePath;
 
-            var processSubfolders = subFolders;
             var maxAttempts = 5;
             var waitingTime = 10;
-            var profile = profileName;
 
             var addJobs = new List<Job>();
             string ext = string.Empty;

@@ -327,13 +327,13 @@ namespace ImageProcessing_CL
 				}
 				else
 				{
-					DialogResult dr = MessageBox.Show(this, Properties.Resources.FolderNotExist, AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+					MessageBox.Show(this, Properties.Resources.FolderNotExist, AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 					return;
 				}
 			}
 			else
 			{
-				DialogResult dr = MessageBox.Show(this, Properties.Resources.FolderNotExist, AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBox.Show(this, Properties.Resources.FolderNotExist, AppName, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 		}
 

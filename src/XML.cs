@@ -48,7 +48,7 @@ namespace ImageProcessing_CL
         {
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
             {
-                path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location.ToString()) + @"\CLParameters.xml";
+                path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\CLParameters.xml";
             }
             return path;
         }
@@ -72,7 +72,7 @@ namespace ImageProcessing_CL
 
                 foreach (XmlElement xmlElement in xmlDocument.DocumentElement.SelectNodes("*"))
                 {
-                    switch (xmlElement.Name.ToString())
+                    switch (xmlElement.Name)
                     {
                         case "PARAMETER":
                             string key = GetAttributeValue(xmlElement, "Parameter" + Language);
