@@ -191,10 +191,10 @@ namespace ImageProcessing_CL
         }
 
         /// <summary>
-        /// Despite the name, this only makes sure the folder exists and never removes contents. On
-        /// failure it records an Error, which counts an attempt.
+        /// Makes sure the folder exists and never removes contents. On failure it records an
+        /// Error, which counts an attempt.
         /// </summary>
-        private bool CleanFolder(string dir)
+        private bool EnsureFolderExists(string dir)
         {
             try
             {
@@ -277,12 +277,12 @@ namespace ImageProcessing_CL
 
 
             //make sure the temp folder exists
-            if (!CleanFolder(dirPath))
+            if (!EnsureFolderExists(dirPath))
             {
                 return;
             }
             //make sure the error folder exists
-            if (!CleanFolder(ErrorFolder))
+            if (!EnsureFolderExists(ErrorFolder))
             {
                 return;
             }
@@ -302,18 +302,18 @@ namespace ImageProcessing_CL
                         {//move this file to the error folder
                             try
                             {
-                                bool isMoverwrite = false;
+                                bool isOverwritten = false;
                                 string dstFile = Path.Combine(ErrorFolder, Path.GetFileName(FilePath));
                                 if (File.Exists(dstFile))
                                 {
-                                    isMoverwrite = true;
+                                    isOverwritten = true;
                                     // Clears read-only on an existing copy so that File.Copy with
                                     // overwrite can replace it.
                                     File.SetAttributes(dstFile, FileAttributes.Normal);
                                 }
                                 else if (Directory.Exists(dstFile))
                                 {//path to file
-                                    isMoverwrite = true;
+                                    isOverwritten = true;
                                     ClearFolder(dstFile);
                                     Directory.Delete(dstFile);
                                 }
@@ -343,7 +343,7 @@ namespace ImageProcessing_CL
                                     Resources.ReadOnly,
                                     Resources.MovedToErrorFolder,
                                     ErrorFolder);
-                                if (isMoverwrite)
+                                if (isOverwritten)
                                 {
                                     AddRecordToLog(2,
                                     "EVENT",
@@ -494,10 +494,10 @@ namespace ImageProcessing_CL
                             ErrorFolder
                             );
                         string dstFile = Path.Combine(ErrorFolder, Path.GetFileName(FilePath));
-                        bool iOverwr = false;
+                        bool isOverwritten = false;
                         if (File.Exists(dstFile))
                         {
-                            iOverwr = true;
+                            isOverwritten = true;
                             File.SetAttributes(dstFile, FileAttributes.Normal);
                             // An older file with the same name in the error folder is replaced,
                             // and its stale .err note is removed with it.
@@ -516,7 +516,7 @@ namespace ImageProcessing_CL
                         // Moves the source itself, not the temp copy, so a failed file leaves the
                         // input folder.
                         File.Move(FilePath, dstFile);
-                        if (iOverwr)
+                        if (isOverwritten)
                         {
                             AddRecordToLog(
                             2,

@@ -10,8 +10,6 @@ using ImageProcessingLibrary;
 
 namespace ImageProcessing_CL
 {
-    #region Parser
-
     public class JobsDispatcher
     {
         internal bool Unlock { get; set; }
@@ -38,7 +36,7 @@ namespace ImageProcessing_CL
         {
             lock (errors)
             {
-                var x = new ErrorRecord()
+                var rec = new ErrorRecord()
                 {
                     TypeMessage = typeMessage,
                     DateTime = DateTime.Now.ToString(),
@@ -50,7 +48,7 @@ namespace ImageProcessing_CL
                     Action = action,
                     EndFolderPath = endFolder
                 };
-                errors.Add(x);
+                errors.Add(rec);
             }
         }
 
@@ -503,5 +501,4 @@ namespace ImageProcessing_CL
         #endregion
 
     }
-    #endregion
 }

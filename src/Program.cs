@@ -205,13 +205,13 @@ namespace ImageProcessing_CL
             }
 
 
-            IPBatchControl IPBatchControl = new IPBatchControl()
+            IPBatchControl ipBatchControl = new IPBatchControl()
             {
                 ProfilesFolder = profilesPath
             };
             try
             {
-                IPBatchControl.CreateDefaultProfile();
+                ipBatchControl.CreateDefaultProfile();
             }
             catch
             {

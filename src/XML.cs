@@ -10,7 +10,7 @@ namespace ImageProcessing_CL
 {
     class XML
     {
-        #region Paramters_and_descriptions
+        #region Parameters_and_descriptions
 
         public List<string> Samples = new List<string>();
         public Dictionary<string, string> DictParameters = new Dictionary<string, string>();
