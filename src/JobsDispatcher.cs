@@ -337,14 +337,15 @@ namespace ImageProcessing_CL
         {
 
             string[] files = null;
+            string searchFolder = isWildcard ? Path.GetDirectoryName(inFolder) : inFolder;
             // Add all files matching the filter to the list
             try
             {
-                files = Directory.GetFiles(isWildcard ? Path.GetDirectoryName(inFolder) : inFolder, filter, processSubfolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+                files = Directory.GetFiles(searchFolder, filter, processSubfolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
             }
             catch
             {
-                AddRecordToLog(1, "ERROR", "", Path.Combine(isWildcard ? Path.GetDirectoryName(inFolder) : inFolder, filter), profile,
+                AddRecordToLog(1, "ERROR", "", Path.Combine(searchFolder, filter), profile,
                     Properties.Resources.FolderNotExist, "", "");
                 ExitStatusCode = -1;
             }
@@ -361,7 +362,7 @@ namespace ImageProcessing_CL
                     {
                         if (processSubfolders)
                         {
-                            dstFolder = Path.GetDirectoryName(file.Replace(isWildcard ? Path.GetDirectoryName(inFolder) : inFolder, dstFolder));
+                            dstFolder = Path.GetDirectoryName(file.Replace(searchFolder, dstFolder));
                         }
                     }
                     if (!File.Exists(Path.Combine(Path.GetDirectoryName(file), Path.GetFileName(file) + ".lock")))
